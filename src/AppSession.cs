@@ -19,6 +19,13 @@ namespace Obsalin
         public bool IsProcessing { get; set; }
         public bool IsStopScroll { get; set; }
         public AppSettings Cfg { get; set; }
+        public string UserAgents { get; set; }
+        public int BrowserTheme { get; set; }
+        public int ToolId { get; set; }
+        public string ToolName { get; set; }
+        public string ListTitle { get; set; }
+        public int ListType { get; set; }
+        public int SaveToList { get; set; }
 
         public List<LeadTarget> Targets { get; set; }
 

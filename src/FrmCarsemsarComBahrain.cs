@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Obsalin.Shared;
 using Obsalin.Shared.Repositories;
 using Obsalin.Shared.Utils;
-using Serenity.PropertyGrid;
 using Sunny.UI;
 using SunnyUI.Common;
 using System;
@@ -136,7 +135,7 @@ namespace Obsalin
             updateList: (o) =>
             {
                 SaveToList.Nodes.Clear();
-                SetDataList();
+                SetDataList(true);
                 SaveToList.SelectedValue = o;
             });
         }
@@ -146,7 +145,7 @@ namespace Obsalin
         /// </summary>
         private async void BtnRefreshList_Click(object sender, EventArgs e)
         {
-            await SetDataList();
+            await SetDataList(true);
         }
 
         /// <summary>
@@ -188,7 +187,7 @@ namespace Obsalin
         /// </summary>
         private async void MnClearCache_Click(object sender, EventArgs e)
         {
-            string pathSessions = @"P:\My_Cities\Apps\Obsalin\Sessions";
+            string pathSessions = App.PathSessions;
             string nameFolder = $@"CarsemsarComBahrain_{Account.Code}_{Account.Id}";
 
             string pathSessionFolder = Path.Combine(pathSessions, nameFolder);
@@ -271,6 +270,7 @@ namespace Obsalin
         /// </summary>
         private void IsLoadImages_CheckedChanged(object sender, EventArgs e)
         {
+            Session.IsLoadImage = IsLoadImages.Checked;
             if (Browser != null) Browser.Cfg.IsAllowImages = IsLoadImages.Checked;
         }
 
@@ -544,8 +544,8 @@ namespace Obsalin
                             if (CountList == -1 ||
                                 CacheResult.ContainsKey(CountList) == false ||
                                 CacheResult[CountList].Count == 0 ||
-                                CacheResult[CountList].Any(p => p != null &&
-                                !yourResults.Lists.Contains(p)))
+                                yourResults.Lists.Any(p => p != null &&
+                                !CacheResult[CountList].Contains(p)))
                             {
                                 if (CountList >= 0)
                                 {
