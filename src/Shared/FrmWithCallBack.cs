@@ -48,7 +48,7 @@ namespace Obsalin.Shared
         public Task<DialogResult> ShowListManager(ListManagerOptions options, Action<int> updateList)
         {
             var title = new TextBox { Name = "ListTitle", Text = options.ListTitle, Dock = DockStyle.Top };
-            var dialog = new UIEditForm { Text = "List Manager", Height = 120 };
+            var dialog = new UIEditForm { Text = "List Manager", Height = 120, StartPosition = FormStartPosition.CenterParent };
             dialog.Controls.Add(title);
             dialog.FormClosed += (s, e) =>
             {
