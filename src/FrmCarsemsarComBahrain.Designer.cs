@@ -17,6 +17,8 @@ namespace Obsalin
                 components?.Dispose();
                 timerSaveSetting.Dispose();
                 timerSaveToDb.Dispose();
+                Driver?.DisposeAsync();
+                Browser?.DisposeBrowser();
             }
             base.Dispose(disposing);
         }

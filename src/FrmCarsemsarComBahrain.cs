@@ -187,10 +187,7 @@ namespace Obsalin
         /// </summary>
         private async void MnClearCache_Click(object sender, EventArgs e)
         {
-            string pathSessions = App.PathSessions;
-            string nameFolder = $@"CarsemsarComBahrain_{Account.Code}_{Account.Id}";
-
-            string pathSessionFolder = Path.Combine(pathSessions, nameFolder);
+            string pathSessionFolder = Browser.Cfg.SessionFolder;
             await Task.Run(() =>
             {
                 if (Directory.Exists(pathSessionFolder)) Directory.Delete(pathSessionFolder, true);
@@ -347,7 +344,7 @@ namespace Obsalin
             }
             catch (Exception ex)
             {
-
+                AddLog(ex.Message, "Error", true);
             }
         }
 
@@ -388,6 +385,9 @@ namespace Obsalin
             int step = 0;
             try
             {
+                Driver?.DisposeAsync();
+                Browser?.DisposeBrowser();
+
                 step = 1;
                 var sessionFolder = string.Concat(App.PathSessions, this.Account.Code, @"\", this.Account.Id, @"ꜫ");
                 var categoryId = GetCategoryId(Session.Category);
@@ -561,7 +561,10 @@ namespace Obsalin
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                AddLog(ex.Message, "Error", true);
+            }
         }
         public async Task SetDataList(bool CallFromRefresh = false)
         {
@@ -587,24 +590,29 @@ namespace Obsalin
 
                         this.ResultList = response.Lists;
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        AddLog(ex.Message, "Error", true);
+                    }
                 }));
             }
 
             this.ResultList = this.ResultList.Distinct().ToList();
             Invoke(new Action(() =>
             {
-                this.ResultList.Insert(0, new List
-                {
-                    Id = -1,
-                    Title = "Büro"
-                });
+                if (this.ResultList.All(p => p.Id != -1))
+                    this.ResultList.Insert(0, new List
+                    {
+                        Id = -1,
+                        Title = "Büro"
+                    });
 
                 var _tempSaveToList = new List<SaveToList>();
                 if (ResultList != null && ResultList.Count > 0)
                     _tempSaveToList = ResultList.Adapt<List<SaveToList>>();
 
                 var templateSaveToList = SaveToList.FillDataSource(_tempSaveToList);
+                SaveToList.Nodes.Clear();
                 foreach (var node in templateSaveToList)
                     SaveToList.Nodes.Add(node);
             }));
@@ -666,8 +674,6 @@ namespace Obsalin
             Session.IsProcessing = false;
             this.Log?.Stop();
             Result?.Stop();
-            Driver?.DisposeAsync();
-            Browser?.DisposeBrowser();
         }
 
         public void ResetCount()

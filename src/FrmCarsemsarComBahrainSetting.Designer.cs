@@ -66,6 +66,7 @@ namespace Obsalin
             this.BtnReset.Click += new EventHandler(this.BtnReset_Click);
             this.btnOK.Click += new EventHandler(this.btnOK_Click);
             this.Load += new EventHandler(this.FrmCarsemsarComBahrainSetting_Load);
+            this.FormClosed += new FormClosedEventHandler(this.FrmCarsemsarComBahrainSetting_FormClosed);
 
             this.Name = "FrmCarsemsarComBahrainSetting";
             this.ClientSize = new Size(400, 400);

@@ -13,6 +13,7 @@ namespace Obsalin
     public partial class FrmCarsemsarComBahrainSetting : Sunny.UI.UIEditForm
     {
         private AppSession Session;
+        private AppSettings SavedCfg;
         private bool SdhInit = false;
         private System.ComponentModel.IContainer components = null;
         private Sunny.UI.UITabControl Tab1;
@@ -68,9 +69,18 @@ namespace Obsalin
 
         private void FrmCarsemsarComBahrainSetting_Load(object sender, EventArgs e)
         {
+            SavedCfg = JObject.FromObject(Session.Cfg).ToObject<AppSettings>();
             SetCfg(Session.Cfg);
             SdhInit = true;
             SetFilterPhoneInitial();
+        }
+
+        /// <summary>
+        /// Closed without OK: the settings go back to what they were when the dialog opened.
+        /// </summary>
+        private void FrmCarsemsarComBahrainSetting_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            if (DialogResult != DialogResult.OK) Session.Cfg = SavedCfg;
         }
 
         private void BtnReset_Click(object sender, EventArgs e)
@@ -117,6 +127,8 @@ namespace Obsalin
             catch (Exception ex)
             {
                 App.Debug(string.Format("↳ↁ↖ↅ⇀↓ↅ↔↔↉\u218Eↇ⇀↓↔ↅ←⇀↛⇐↝⇀⇚⇀↛⇑↝", step, ex.Message), "麕麲麺麳");
+                (Owner as Obsalin.Shared.FrmWithCallBack)?.MessageAlert(ex.Message);
+                DialogResult = DialogResult.None;
             }
         }
 
@@ -155,7 +167,7 @@ namespace Obsalin
             LblOptions.Text = CT.Options;
             IsSaveOnlyHasPhone.Text = CT.IsSaveOnlyHasPhone;
             LblInterval.Text = CT.Interval;
-            LblIntervalList.Text = CT.GetDetail;
+            LblIntervalList.Text = CT.GetList;
             LblIntervalNextPage.Text = CT.NextPage;
             LblIntervalDetail.Text = CT.GetDetail;
             LblSecond1.Text = CT.Seconds;

@@ -86,12 +86,12 @@ namespace Sunny.UI
         }
 
         /// <summary>
-        /// Closes once the button's other handlers have run.
+        /// Closes once the button's other handlers have run, unless one of them set DialogResult back to None.
         /// </summary>
         void CloseWith(DialogResult result)
         {
             DialogResult = result;
-            BeginInvoke(new Action(Close));
+            BeginInvoke(new Action(() => { if (DialogResult != DialogResult.None) Close(); }));
         }
     }
 

@@ -108,6 +108,7 @@ public class WindowTests : IDisposable
         Click(form, "BtnProses");
         Pump(() => SessionOf(form).Logs.Any() && SessionOf(form).IsProcessing == false);
         Assert.Equal(showsContinue, Find<Button>(form, "BtnContinue").Visible);
+        Assert.False(Get<AxBrowser>(form, "Browser").WebView.IsDisposed);
         Assert.Equal("10", new Account().GetLimitResults(form.ToolId));
     }
 
@@ -131,12 +132,14 @@ public class WindowTests : IDisposable
         Assert.True(Find<Button>(form, "BtnProses").Enabled);
     }
 
-    [Fact]
-    public void Category_NewChoice_StopsSetsTheBrowserUpAgainAndIsSaved()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void Category_NewChoice_StopsSetsTheBrowserUpAgainAndIsSaved(bool processing)
     {
         var form = Open();
         var browser = Get<AxBrowser>(form, "Browser");
-        SessionOf(form).IsProcessing = true;
+        SessionOf(form).IsProcessing = processing;
         Find<ComboBox>(form, "Category").SelectedIndex = 3;
         Assert.False(SessionOf(form).IsProcessing);
         Pump(() => new Account().GetCarsemsarComBahrainCategory() == 3 && SessionOf(form).Category == "Boats");
@@ -174,6 +177,8 @@ public class WindowTests : IDisposable
         Cloud.CreateNewListIfEmpty(new { titleList = "Stored", countList = -1 });
         Click(form, "BtnRefreshList");
         Assert.Equal(new[] { "Büro", "Stored" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+        form.SetDataList().Wait();
+        Assert.Equal(new[] { "Büro", "Stored" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
 
         Click(form, "BtnAddList");
         var manager = form.OwnedForms.Single();
@@ -197,6 +202,10 @@ public class WindowTests : IDisposable
         Pump(() => saved() == 1);
         SessionOf(form).Results.Add(new Lead { Title = "B", Url = "http://b" });
         Pump(() => saved() == 2);
+
+        File.WriteAllText(App.PathSessions + "Lists.json", "not json");
+        SessionOf(form).Results.Add(new Lead { Title = "C", Url = "http://c" });
+        Pump(() => SessionOf(form).Logs.Any(l => l.IsError));
     }
 
     [Fact]
@@ -220,10 +229,11 @@ public class WindowTests : IDisposable
         var menu = Get<ContextMenuStrip>(form, "MnActions");
         Assert.True(menu.Visible);
 
-        var folder = Directory.CreateDirectory(Path.Combine(App.PathSessions, $"CarsemsarComBahrain_{form.Account.Code}_{form.Account.Id}")).FullName;
         var browser = Get<AxBrowser>(form, "Browser");
+        var folder = Directory.CreateDirectory(browser.Cfg.SessionFolder).FullName;
         menu.Items["MnClearCache"].PerformClick();
         Pump(() => Directory.Exists(folder) == false && Get<AxBrowser>(form, "Browser") != browser);
+        Assert.True(browser.WebView.IsDisposed);
     }
 
     [Fact]
@@ -289,10 +299,11 @@ public class WindowTests : IDisposable
     }
 
     [Fact]
-    public void OptionsDialog_EmptyIntervalIsReportedThroughAppDebug()
+    public void OptionsDialog_EmptyIntervalIsReportedAndCancelKeepsTheSettings()
     {
         var form = Open();
         var dialog = OpenOptions(form);
+        Find<TextBox>(dialog, "Username").Text = "bob";
         Find<TextBox>(dialog, "IntervalListMax").Text = "7";
         Find<TextBox>(dialog, "IntervalListMin").Text = "";
         var output = Console.Out;
@@ -301,8 +312,13 @@ public class WindowTests : IDisposable
         Click(dialog, "btnOK");
         Console.SetOut(output);
         Assert.NotEmpty(console.ToString());
-        Assert.Equal(5, SessionOf(form).Cfg.IntervalListMax);
+        Pump(() => form.OwnedForms.Any(f => f.Controls.OfType<Label>().Any()));
+        Assert.False(dialog.IsDisposed);
+
+        Click(dialog, "btnCancel");
         Pump(() => dialog.IsDisposed);
+        Assert.Equal(5, SessionOf(form).Cfg.IntervalListMax);
+        Assert.NotEqual("bob", SessionOf(form).Cfg.Username);
         Assert.True(Find<Button>(form, "BtnProses").Enabled);
     }
 }
