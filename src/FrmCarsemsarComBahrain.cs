@@ -32,9 +32,9 @@ namespace Obsalin
         public Object FrmMenu;
 
         public int ToolId = 348;
-        public string ToolCode = $"CarsemsarComBahrain";
-        public string ToolName = $"Carsemsar.Com";
-        public string UrlUtama = $"https://guest.carsemsar.com";
+        public string ToolCode = "CarsemsarComBahrain";
+        public string ToolName = "Carsemsar.Com";
+        public string UrlUtama = "https://guest.carsemsar.com";
 
         public int CountNewMessage = 0;
 
@@ -48,8 +48,8 @@ namespace Obsalin
         List<string> LstStr = new List<string>();
 
         readonly HtmlParser Parser = new HtmlParser();
-        readonly Timer timerSaveSetting = new Timer    { Interval = 30000, Enabled = false };
-        readonly Timer timerSaveToDb = new Timer    { Interval = 3000, Enabled = false };
+        readonly Timer timerSaveSetting = new Timer { Interval = 30000, Enabled = false };
+        readonly Timer timerSaveToDb = new Timer { Interval = 3000, Enabled = false };
 
         private IContainer components = null;
         private UISplitContainer MainContainer;
@@ -101,7 +101,7 @@ namespace Obsalin
             }
 
             StopScrape();
-            AddLog(BaseConfig<CT>.Current.StopByUser, $";;@@StyleError@@", true);
+            AddLog(BaseConfig<CT>.Current.StopByUser, ";;@@StyleError@@", true);
         }
 
 
@@ -125,7 +125,7 @@ namespace Obsalin
         /// </summary>
         private async void BtnAddList_Click(object sender, EventArgs e)
         {
-            var ListManager = await this.ShowListManager(
+            await this.ShowListManager(
             options: new ListManagerOptions
             {
                 ListTitle = SaveToList.Text,
@@ -153,7 +153,7 @@ namespace Obsalin
         /// </summary>
         private void BtnExportToExcel_Click(object sender, EventArgs e)
         {
-            Result.ExportData($"用马代埋");
+            Result.ExportData("用马代埋");
         }
 
 
@@ -486,7 +486,7 @@ namespace Obsalin
             await this.Account.SaveSession(Session, @"Carsemsar/" + (ToolName.IsEmpty() ? "Results" : ToolName), SaveData);
         }
 
-        async void OnDriverInitiated()
+        void OnDriverInitiated()
         {
             Driver = Browser.GetDriver();
             LimitResults.Text = this.Account.GetLimitResults(Session.ToolId);
@@ -501,7 +501,7 @@ namespace Obsalin
         /// <summary>
         /// Save To MyObsaLin Database
         /// </summary>
-        public async void SaveToMyObsaLin()
+        public void SaveToMyObsaLin()
         {
             try
             {
@@ -555,8 +555,8 @@ namespace Obsalin
                                 }
 
                                 var pResults = Cloud.AddResults(params_to_mynobox);
-                                if (CountNewMessage == -1 && pResults != null && long.Parse(pResults.Count.ToString()) >= 0)
-                                    CountNewMessage = long.Parse(pResults.Count.ToString()).ToInt();
+                                if (CountNewMessage == -1 && pResults != null && pResults.Count >= 0)
+                                    CountNewMessage = pResults.Count;
                             }
                     }
                 }
@@ -625,7 +625,7 @@ namespace Obsalin
 
                 var filterExisting = selectedNodes.Where(p => p.Text == value).Select(p => p.Value);
                 if (filterExisting != null && filterExisting.Any())
-                    selectedValue = Convert.ToInt32(filterExisting.FirstOrDefault());
+                    selectedValue = filterExisting.FirstOrDefault();
 
                 var filter = selectedNodes.Where(p => p.Value == selectedValue);
                 if (filter != null && filter.Any())
@@ -641,10 +641,9 @@ namespace Obsalin
             Session.IsProcessing = true;
             this.SaveSession();
 
-            var operation = Browser.Operation;
             await Driver.OnDomReadyAsync(async () =>
             {
-                AddLog($"anda sudah masuk persekitaran pamCarsemsarCom.");
+                AddLog("anda sudah masuk persekitaran pamCarsemsarCom.");
 
                 var pageHtml = await Driver.GetSourceAsync();
                 var document = Parser.ParseDocument(pageHtml);
@@ -658,11 +657,9 @@ namespace Obsalin
                     return;
                 }
 
+                if (Session.IsProcessing == false)
                 {
-                    if (Session.IsProcessing == false)
-                    {
-                        this.Stop();
-                    }
+                    this.Stop();
                 }
             });
 

@@ -17,8 +17,6 @@ namespace Library
 
         public static int ToInt(this string text) => int.TryParse(text, out var value) ? value : 0;
 
-        public static int ToInt(this long value) => Convert.ToInt32(value);
-
         public static int ToInt(this bool value) => value ? 1 : 0;
 
         public static string StripHTML(this string html) => Regex.Replace(html ?? "", "<[^>]*>", "");
