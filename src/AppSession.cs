@@ -1,4 +1,3 @@
-using Obsalin;
 using System;
 using System.Collections.Generic;
 

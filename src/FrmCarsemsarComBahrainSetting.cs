@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using System.Windows;
 
 
 namespace Obsalin

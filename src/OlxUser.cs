@@ -1,5 +1,3 @@
-using Obsalin.Base;
-
 namespace Obsalin
 {
     public class OlxUser
