@@ -517,14 +517,14 @@ namespace Obsalin
                         listTitle = string.Concat(listTitle, @" @ ", keyword);
 
                     lock (CacheList)
-                        if (InsertedCount == 0 && CountList == -1)
-                            CountList = Cloud.SelectList(Session.SaveToList)
+                        if (InsertedCount == 0 && ListId == -1)
+                            ListId = Cloud.SelectList(Session.SaveToList)
                             .Results.FirstOrDefault().Id;
 
                     var params_to_mynobox = new
                     {
                         titleList = listTitle,
-                        countList = CountList,
+                        countList = ListId,
                         sourceList = ToolCode,
 
                         results = yourResults.Lists,
@@ -537,21 +537,21 @@ namespace Obsalin
                         this.ResetCount();
 
                         lock (CacheList)
-                            if (CountList == -1)
-                                CountList = listResp.Results.FirstOrDefault().Id;
+                            if (ListId == -1)
+                                ListId = listResp.Results.FirstOrDefault().Id;
 
                         lock (CacheResult)
-                            if (CountList == -1 ||
-                                CacheResult.ContainsKey(CountList) == false ||
-                                CacheResult[CountList].Count == 0 ||
+                            if (ListId == -1 ||
+                                CacheResult.ContainsKey(ListId) == false ||
+                                CacheResult[ListId].Count == 0 ||
                                 yourResults.Lists.Any(p => p != null &&
-                                !CacheResult[CountList].Contains(p)))
+                                !CacheResult[ListId].Contains(p)))
                             {
-                                if (CountList >= 0)
+                                if (ListId >= 0)
                                 {
                                     InsertedCount = 0;
-                                    if (CacheResult.ContainsKey(CountList)) CacheResult[CountList] = yourResults.Lists;
-                                    else CacheResult.Add(CountList, yourResults.Lists);
+                                    if (CacheResult.ContainsKey(ListId)) CacheResult[ListId] = yourResults.Lists;
+                                    else CacheResult.Add(ListId, yourResults.Lists);
                                 }
 
                                 var pResults = Cloud.AddResults(params_to_mynobox);

@@ -15,7 +15,7 @@ namespace Obsalin.Shared
         public readonly List<List> CacheList = new List<List>();
         public readonly Dictionary<int, List<Lead>> CacheResult = new Dictionary<int, List<Lead>>();
         public int InsertedCount = 0;
-        public int CountList = -1;
+        public int ListId = -1;
         public List<List> ResultList = new List<List>();
 
         /// <summary>
