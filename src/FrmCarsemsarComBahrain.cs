@@ -486,7 +486,7 @@ namespace Obsalin
             await this.Account.SaveSession(Session, @"Carsemsar/" + (ToolName.IsEmpty() ? "Results" : ToolName), SaveData);
         }
 
-        void OnDriverInitiated()
+        async void OnDriverInitiated()
         {
             Driver = Browser.GetDriver();
             LimitResults.Text = this.Account.GetLimitResults(Session.ToolId);
